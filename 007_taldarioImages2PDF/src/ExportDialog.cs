@@ -285,7 +285,7 @@ namespace taldario.Images2PDF
 							
 							Size realSize = new Size();
 							
-							Tools.ResizeImage(image, images[ctr].frameIndex, tempFile, reduceSize, ref realSize);
+							taldario.Tools.Tools.ResizeImage(image, images[ctr].frameIndex, tempFile, reduceSize, out realSize);
 
 							// Must come before the dictionary key is built, because the key uses
 							// the temp file name and this index.
@@ -302,7 +302,7 @@ namespace taldario.Images2PDF
 						}
 					}
 
-					if (images[ctr].paperSize == PaperSize.SourcePageSize)
+					if (images[ctr].paperSize == PaperSize.Original)
 					{
 						// At 90 or 270 degrees the page swaps width and height so the turned image
 						// fits.
@@ -335,7 +335,7 @@ namespace taldario.Images2PDF
 						imageObjectNumber = imageDictionary[filename.ToLower()+"|"+images[ctr].frameIndex.ToString()];
 					}
 
-					if (images[ctr].paperSize == PaperSize.SourcePageSize)
+					if (images[ctr].paperSize == PaperSize.Original)
 					{
 						if (images[ctr].rotation == 0 || images[ctr].rotation == 180)
 							this.document.AddImageToPage(imageObjectNumber, pageObjectNumber, 0, 0, width, height, images[ctr].cutLines, images[ctr].rotation);
@@ -358,7 +358,7 @@ namespace taldario.Images2PDF
 								height,
 								(double)Paper.Width(images[ctr].paperSize, images[ctr].paperOrientation),
 								(double)Paper.Height(images[ctr].paperSize, images[ctr].paperOrientation),
-								ref destX, ref destY, ref destSizeX, ref destSizeY, borders);
+								out destX, out destY, out destSizeX, out destSizeY, borders);
 						else
 						{
 							DrawingTools.AdjustObjectBox(
@@ -366,7 +366,7 @@ namespace taldario.Images2PDF
 								width,
 								(double)Paper.Width(images[ctr].paperSize, images[ctr].paperOrientation),
 								(double)Paper.Height(images[ctr].paperSize, images[ctr].paperOrientation),
-								ref destX, ref destY, ref destSizeX, ref destSizeY, borders);
+								out destX, out destY, out destSizeX, out destSizeY, borders);
 						}
 
 						this.document.AddImageToPage(

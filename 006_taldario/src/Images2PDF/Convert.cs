@@ -196,6 +196,8 @@ namespace taldario.Images2PDF
                             // longer be passed through and the JPEG filter is turned off for all
                             // later images too.
                             allowPDFJPEGFilter = false;
+                            // The temp file was made from the turned image, so it is not turned again.
+                            rotation = 0;
                         }
 
                         img.Dispose();
@@ -208,7 +210,7 @@ namespace taldario.Images2PDF
                     Document.Page pdfPage;
                     // With no paper the page takes the image's own size in mm; otherwise the image
                     // is fitted inside the paper and its borders.
-                    if (images[i].paperSize == PaperSize.NoPaper)
+                    if (images[i].paperSize == PaperSize.Original)
                         pdfPage = new Document.Page(width, height, images[i].backgroundColor);
                     else
                         pdfPage = new Document.Page(Paper.Width(images[i].paperSize, images[i].paperOrientation), Paper.Height(images[i].paperSize, images[i].paperOrientation), images[i].backgroundColor);
@@ -216,8 +218,8 @@ namespace taldario.Images2PDF
 
                     int y = document.AddPDFObject(pdfPage);
                     int z = document.AddPDFObject(pdfImage);
-                    if (images[i].paperSize == PaperSize.NoPaper)
-                        document.AddImageToPage(z, y, 0, 0, width, height, images[i].cutLines, images[i].rotation);
+                    if (images[i].paperSize == PaperSize.Original)
+                        document.AddImageToPage(z, y, 0, 0, width, height, images[i].cutLines, rotation);
                     else
                     {
                         double newLeft;
@@ -232,7 +234,7 @@ namespace taldario.Images2PDF
                         int paperWidth = Paper.Width(images[i].paperSize, images[i].paperOrientation);
                         int paperHeight = Paper.Height(images[i].paperSize, images[i].paperOrientation);
                         DrawingTools.AdjustObjectBox(width, height, paperWidth, paperHeight, out newLeft, out newTop, out newWidth, out newHeight, borders);
-                        document.AddImageToPage(z, y, newLeft, newTop, newWidth, newHeight, images[i].cutLines, images[i].rotation);
+                        document.AddImageToPage(z, y, newLeft, newTop, newWidth, newHeight, images[i].cutLines, rotation);
                     }
 
                     if (stopConverting)
@@ -246,7 +248,9 @@ namespace taldario.Images2PDF
                 //save file
                 SendStatus(-4, 0, "Step 2 of 2: Save pdf to file \"" + destinationFileName + "\"");
                 long fileSize = 0L;
-                fileSize = document.Save(destinationFileName);
+                // The timer hands a cancel request on to the running Save.
+                using (new System.Threading.Timer(timer_Tick, null, 0, 100))
+                    fileSize = document.Save(destinationFileName);
                 // A size of zero is taken to mean the save did not finish, so no finish status is
                 // sent.
                 if (fileSize != 0L)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using taldario.Tools;
 using taldario.DataStorage;
 using taldario.DataStorage.Storage;
-using taldario.DataStorage.Source;
 using System.Globalization;
 using System.IO;
 using System.Xml;

@@ -5,8 +5,10 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using System.Globalization;
+using taldario.Images2PDF;
+using Image = System.Drawing.Image;
 
-namespace taldario.Images2PDF
+namespace taldario.Tools
 {
     #region Tools
 
@@ -980,6 +982,10 @@ namespace taldario.Images2PDF
     }
 
     #endregion
+}
+
+namespace taldario.Images2PDF
+{
 
     #region enumerations
 
