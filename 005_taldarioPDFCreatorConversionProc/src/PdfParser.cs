@@ -79,8 +79,10 @@ namespace taldario.PDFCreator.Conversion.Processing.TalvoDorProcessing
                     {
                         var outGroup = GroupElement.CopyWithoutContent(outDocument, inGroup);
                         // The group's inner content is parsed into the copied group, so markers
-                        // inside groups are removed too.
+                        // inside groups are removed too; the copied group is what is written.
                         parseResult = ParsePageForUserTokens(inGroup.Group.Content, outGroup.Group.Content, outDocument, parsedFile);
+                        outContentGenerator.AppendContentElement(outGroup);
+                        continue;
                     }
                     var outContentElement = ContentElement.Copy(outDocument, inContentElement);
                     if (outContentElement is TextElement outText)
