@@ -23,7 +23,7 @@ namespace Examples
                     var image = new Image { fileName = parts[0], frameIndex = frame, framesCount = frames, width = width, height = height };
                     foreach (var option in parts)
                     {
-                        if (option.Length == 2 && Enum.TryParse(option, out PaperSize paper))
+                        if (option.Length == 2 && char.IsLetter(option[0]) && Enum.TryParse(option, out PaperSize paper))
                         {
                             image.paperSize = paper;
                             image.useBorders = true;
