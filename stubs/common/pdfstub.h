@@ -125,13 +125,14 @@ static inline int count_pages(const unsigned char *data, size_t len)
     return n;
 }
 
-/* Ends of the revisions: each "%%EOF" (with its line end) closes one. Returns their count. */
+/* Ends of the revisions: each "%%EOF" (with one line end) closes one. Returns their count. */
 static inline int revision_ends(const unsigned char *data, size_t len, size_t *ends, int max)
 {
     int n = 0;
     for (const unsigned char *p = data; (p = find(p, len - (p - data), "%%EOF")) != NULL; p += 5) {
         size_t e = (p - data) + 5;
-        while (e < len && (data[e] == '\r' || data[e] == '\n')) e++;
+        if (e < len && data[e] == '\r') e++;
+        if (e < len && data[e] == '\n') e++;
         if (ends && n < max) ends[n] = e;
         n++;
     }
