@@ -53,7 +53,7 @@ namespace taldario.DataStorage.Storage
                     text.Append(line).Append('\n');
                 text.Append('\n');
             }
-            File.WriteAllText(path, text.ToString(), Encoding.UTF8);
+            File.WriteAllText(path, text.ToString(), new UTF8Encoding(false));
         }
     }
 }
