@@ -29,7 +29,7 @@ namespace Tests
         /// </summary>
         private int RunProgram(string home, string arguments)
         {
-            var start = new ProcessStartInfo("mono", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HotFolderUnInstaller.exe") + " " + arguments) { UseShellExecute = false };
+            var start = new ProcessStartInfo("mono", typeof(SettingsManager).Assembly.Location + " " + arguments) { UseShellExecute = false };
             start.EnvironmentVariables["HOME"] = home;
             start.EnvironmentVariables.Remove("XDG_CONFIG_HOME");
             using (var process = Process.Start(start))
