@@ -103,7 +103,24 @@ namespace TalvoDor.FourHeights.PdfToolbox.Pdf
                 names.Elements["/EmbeddedFiles"] = embedded;
                 catalog.Elements["/Names"] = names;
             }
-            Pdf.Save(_output, false);
+            if (Pdf.PageCount > 0)
+            {
+                Pdf.Save(_output, false);
+                return;
+            }
+            // PDFsharp saves no document without pages; a split after the last page gives one.
+            string[] objects = { "<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [] /Count 0 >>" };
+            var text = new System.Text.StringBuilder("%PDF-1.4\n");
+            var offsets = new List<int>();
+            for (int i = 0; i < objects.Length; i++)
+            {
+                offsets.Add(text.Length);
+                text.Append(i + 1).Append(" 0 obj\n").Append(objects[i]).Append("\nendobj\n");
+            }
+            text.Append("xref\n0 3\n0000000000 65535 f \n").Append(string.Concat(offsets.ConvertAll(o => o.ToString("0000000000") + " 00000 n \n")));
+            text.Append("trailer\n<< /Size 3 /Root 1 0 R >>\nstartxref\n").Append(text.ToString().IndexOf("xref")).Append("\n%%EOF\n");
+            byte[] bytes = System.Text.Encoding.ASCII.GetBytes(text.ToString());
+            _output.Write(bytes, 0, bytes.Length);
         }
 
         /// <summary>
