@@ -68,8 +68,9 @@ namespace CommandLineParser
             {
                 return specification.Parse(parameters);
             }
-            catch (ParseException e)
+            catch (Exception e) when (e is ParseException || e is ArgumentException || e is NotSupportedException)
             {
+                // A value parser may reject a value with the framework's own exception (a path).
                 throw new ParseException(e.Message, GetHelpText(args[0]));
             }
         }
