@@ -59,7 +59,7 @@ namespace taldario.PrinterHelper
             var minLevel = command.Verbose ? LogLevel.Trace : LogLevel.Info;
             config.AddRule(minLevel, LogLevel.Fatal, new ConsoleTarget("console") { Layout = "${level:uppercase=true}: ${message}" });
             if (!string.IsNullOrEmpty(command.LogPath))
-                config.AddRule(minLevel, LogLevel.Fatal, new FileTarget("file") { FileName = command.LogPath, Layout = "${longdate} ${level:uppercase=true} ${logger}: ${message}" });
+                config.AddRule(minLevel, LogLevel.Fatal, new FileTarget("file") { FileName = Path.GetFullPath(command.LogPath), Layout = "${longdate} ${level:uppercase=true} ${logger}: ${message}" });
             LogManager.Configuration = config;
         }
     }
