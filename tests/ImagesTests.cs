@@ -176,6 +176,7 @@ namespace Tests
             Assert.Equal(75, data.ExportSettings.PDFSettings.jpegQualityFactor);
             Assert.True(data.ExportSettings.PDFSettings.jpegLeaveAsOriginal);
             data.ExportSettings.PDFSettings.title = "A <title> & a\nsecond line \\ ";
+            data.ExportSettings.PDFSettings.author = "  ";
             data.ExportSettings.PDFSettings.pageMode = PageMode.FullScreen;
             data.ImportSettings.ImageSettings.paperSize = PaperSize.Letter;
             data.ImportSettings.ImageSettings.borders.top = 12.5f;
@@ -186,6 +187,8 @@ namespace Tests
             Images2PDFSettingsData copy = new Images2PDFSettingsData(loaded.Images2PDFSettingsData);
             copy.ImportSettings.ImageSettings.borders.top = 1;
             Assert.Equal("A <title> & a\nsecond line \\ ", loaded.Images2PDFSettingsData.ExportSettings.PDFSettings.title);
+            Assert.Equal("  ", loaded.Images2PDFSettingsData.ExportSettings.PDFSettings.author);
+            Assert.Equal("", loaded.Images2PDFSettingsData.ExportSettings.PDFSettings.subject);
             Assert.Equal(PageMode.FullScreen, loaded.Images2PDFSettingsData.ExportSettings.PDFSettings.pageMode);
             Assert.Equal(PaperSize.Letter, loaded.Images2PDFSettingsData.ImportSettings.ImageSettings.paperSize);
             Assert.Equal(12.5f, loaded.Images2PDFSettingsData.ImportSettings.ImageSettings.borders.top);

@@ -66,15 +66,13 @@ namespace Tests
         }
 
         [Fact]
-        public void DisposingTwiceAndAfterTerminateIsHarmless()
+        public void DisposingTwiceIsHarmless()
         {
             var secure = new Secure();
             Assert.True(secure.OpenMem(TestFiles.Pdf(false, "q Q"), ""));
             secure.Dispose();
             secure.Dispose();
             Assert.Equal(-1, secure.PageCount);
-            Assert.False(Secure.SetLicenseKey("any key"));
-            Assert.False(Secure.LicenseIsValid);
         }
 
         [Fact]

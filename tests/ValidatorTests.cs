@@ -94,7 +94,6 @@ namespace Tests
                 Assert.False(validator.SetProfile(Path.Combine(folder, "missing.profile")));
                 Assert.False(validator.SetProfileMem(new byte[0]));
                 Assert.True(validator.SetProfileMem(new byte[] { 1 }));
-                Assert.False(PdfValidator.SetLicenseKey("any key"));
                 Assert.False(validator.Close());
             }
         }

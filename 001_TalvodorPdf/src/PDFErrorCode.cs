@@ -18,8 +18,6 @@ namespace Talvodor.Pdf
         eNotOpen = 4,
         /// <summary>An argument is missing or out of range.</summary>
         eIllegalArgument = 5,
-        /// <summary>The license key was refused.</summary>
-        eLicense = 6,
 
         /// <summary>Validation: the header's PDF version is above the one the compliance allows.</summary>
         eConfVersion = 0x100,

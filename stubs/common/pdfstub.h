@@ -13,7 +13,7 @@ typedef uint16_t u16;
 
 /* Error codes, as Talvodor.Pdf.PDFErrorCode declares them. */
 enum { E_SUCCESS = 0, E_FILEOPEN = 1, E_FILECREATE = 2, E_NOTPDF = 3, E_NOTOPEN = 4,
-       E_ILLEGALARGUMENT = 5, E_LICENSE = 6,
+       E_ILLEGALARGUMENT = 5,
        E_CONF_VERSION = 0x100, E_CONF_ENCRYPT = 0x101, E_CONF_METADATA = 0x102,
        E_CONF_FORMAT = 0x103, E_CONF_FONT = 0x104 };
 

@@ -11,7 +11,7 @@ namespace taldario.DataStorage.Storage
 
         public void ReadData(string path)
         {
-            var document = new XmlDocument { XmlResolver = null };
+            var document = new XmlDocument { XmlResolver = null, PreserveWhitespace = true };
             document.Load(path);
             foreach (XmlElement element in document.SelectNodes("/Data/Value"))
             {
@@ -29,7 +29,8 @@ namespace taldario.DataStorage.Storage
             {
                 XmlElement element = document.CreateElement("Value");
                 element.SetAttribute("Key", pair.Key);
-                element.InnerText = pair.Value;
+                if (pair.Value.Length > 0)
+                    element.InnerText = pair.Value;
                 root.AppendChild(element);
             }
             document.Save(path);
