@@ -57,7 +57,7 @@ namespace taldario.PrinterHelper.Implementation
                     case ListPrinterCommand _: ListPrinters(); break;
                     case ShowPrintersInfoCommand _: ShowPrinterInfo(); break;
                     case ExtractToCommand c: ExtractTo(c.Path); break;
-                    default: throw new SpoolerException(string.Format("The command {0} is not supported!", command.GetType().Name));
+                    default: throw new SpoolerException(string.Format(CommandLineParser.Messages.UnsupportedCommand, command.GetType().Name));
                 }
                 return true;
             }
