@@ -37,19 +37,10 @@ static BOOL fail(Secure *o, int code, const char *fmt, ...)
     va_start(ap, fmt);
     vsnprintf(text, sizeof text, fmt, ap);
     va_end(ap);
-    o->error = code;
-    free(o->message);
-    o->message = u16from(text);
-    return 0;
+    return set_error(&o->error, &o->message, code, text);
 }
 
-static BOOL ok(Secure *o)
-{
-    o->error = E_SUCCESS;
-    free(o->message);
-    o->message = NULL;
-    return 1;
-}
+static BOOL ok(Secure *o) { return set_error(&o->error, &o->message, E_SUCCESS, NULL); }
 
 static BOOL need_doc(Secure *o) { return o->doc ? 1 : fail(o, E_NOTOPEN, "No document is open."); }
 

@@ -25,21 +25,9 @@ enum { C_FORMAT = 0x1, C_PDF = 0x2, C_ENCRYPT = 0x4, C_TRANSP = 0x400, C_FONT = 
 
 static Validator *objects;
 
-static BOOL fail(Validator *o, int code, const char *text)
-{
-    o->error = code;
-    free(o->message);
-    o->message = u16from(text);
-    return 0;
-}
+static BOOL fail(Validator *o, int code, const char *text) { return set_error(&o->error, &o->message, code, text); }
 
-static BOOL ok(Validator *o)
-{
-    o->error = E_SUCCESS;
-    free(o->message);
-    o->message = NULL;
-    return 1;
-}
+static BOOL ok(Validator *o) { return set_error(&o->error, &o->message, E_SUCCESS, NULL); }
 
 static void clear_findings(Validator *o)
 {

@@ -67,6 +67,15 @@ static inline char *u16to8(const u16 *s)
     return d;
 }
 
+/* Sets an engine object's last error and message (none for success); returns whether it is success. */
+static inline int set_error(int *error, u16 **message, int code, const char *text)
+{
+    *error = code;
+    free(*message);
+    *message = text ? u16from(text) : NULL;
+    return code == E_SUCCESS;
+}
+
 /* Reads a whole file; returns NULL when it cannot be read. */
 static inline unsigned char *read_file(const u16 *name, size_t *len)
 {
