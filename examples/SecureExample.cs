@@ -5,7 +5,7 @@ using Talvodor.PdfSecure;
 namespace Examples
 {
     /// <summary>
-    /// Secure (002): opens a PDF, sets and reads an info entry, saves it with passwords and
+    /// Secure (002): opens a PDF, sets and reads an info entry, adds a signature, saves it with passwords and
     /// permissions and in memory, and shows the error texts of a failed call.
     /// </summary>
     internal static class SecureExample
@@ -22,6 +22,8 @@ namespace Examples
                 Console.WriteLine("Pages: {0}, revisions: {1}", secure.PageCount, secure.RevisionCount);
                 secure.SetInfoEntry("Title", "Secured example");
                 Console.WriteLine("Title: {0}", secure.GetInfoEntry("Title"));
+                secure.AddSignature(new Signature());
+                Console.WriteLine("Signatures: {0}", secure.SignatureCount);
                 bool saved = secure.SaveAs(outputFile, "user", "owner", PDFPermission.ePermPrint | PDFPermission.ePermCopy, 128, "", "");
                 Console.WriteLine("SaveAs {0}: {1}", outputFile, saved);
                 secure.SaveInMemory("user", "owner", PDFPermission.ePermPrint, 128, "", "");

@@ -130,7 +130,7 @@ namespace Tests
                 Assert.True(secure.EndSession());
                 Assert.False(secure.EndSession());
 
-                var request = new Signature(IntPtr.Zero);
+                var request = new Signature();
                 Assert.False(secure.AddSignature(request));
                 Assert.True(secure.OpenMem(TestFiles.Pdf(false, "q Q"), ""));
                 Assert.True(secure.AddSignature(request));

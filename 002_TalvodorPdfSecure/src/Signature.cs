@@ -10,6 +10,14 @@ namespace Talvodor.PdfSecure
     {
         internal IntPtr handle;
 
+        /// <summary>
+        /// A new signature for the engine to add: it takes the signing material from the session
+        /// properties.
+        /// </summary>
+        public Signature() : this(IntPtr.Zero)
+        {
+        }
+
         internal Signature(IntPtr handle)
         {
             this.handle = handle;
