@@ -72,7 +72,7 @@ namespace Tests
         {
             string tiff = TestImages.Tiff(folder, Color.Red, Color.Blue), png = TestImages.Png(folder, "a.png", Color.Green);
             var settings = new Image { paperSize = PaperSize.A4, useBorders = true, rotation = 180, cutLines = CutLines.Long, backgroundColor = Color.Gray };
-            List<Image> images = Program.ImportFiles(new[] { tiff, png }, settings);
+            List<Image> images = Program.ImportFiles(new[] { tiff, png }, settings, null);
 
             Assert.Equal(new[] { 0, 1, 0 }, images.Select(i => i.frameIndex).ToArray());
             Assert.All(images, i => Assert.Equal(PaperSize.A4, i.paperSize));
@@ -83,7 +83,7 @@ namespace Tests
 
             string list = Path.Combine(folder, "list.images2pdf");
             new Images2PDFList { images2PDFListHeader = new Images2PDFListHeader(Program.ListVersion) }.Save(list, images);
-            Assert.Equal(4, Program.ImportFiles(new[] { list, png }, settings).Count);
+            Assert.Equal(4, Program.ImportFiles(new[] { list, png }, settings, null).Count);
         }
 
         [Fact]

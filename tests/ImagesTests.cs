@@ -68,13 +68,24 @@ namespace Tests
         [Fact]
         public void ReducedImagesAreResizedAndNotTurnedTwice()
         {
-            var images = new List<Image> { new Image { fileName = TestImages.Png(folder, "a.png", Color.Red), rotation = 90 } };
+            var images = new List<Image> { new Image { fileName = TestImages.Jpeg(folder, Color.Red, storesResolution: false), rotation = 90 } };
             Assert.Equal(0, new taldario.Images2PDF.Convert().ConvertImages2PDF(images, new PDFSettings { reduceImageSize = true, reduceImageSizePercentage = 50 }, Pdf));
             PdfPage page = TestImages.Open(Pdf).Pages[0];
             PdfDictionary image = TestImages.PageImages(page)[0];
             Assert.Equal(15, image.Elements.GetInteger("/Width"));
             Assert.Equal(20, image.Elements.GetInteger("/Height"));
             Assert.Matches(@"^q [\d.]+ 0 0 [\d.]+ 0 0 cm", TestImages.PageContent(page).Split('\n')[2]);
+        }
+
+        [Fact]
+        public void ImagesThatStoreNoResolutionAreSizedAt96Dpi()
+        {
+            var images = new List<Image> { new Image { fileName = TestImages.Jpeg(folder, Color.Blue, storesResolution: false) } };
+            Assert.Equal(0, new taldario.Images2PDF.Convert().ConvertImages2PDF(images, new PDFSettings(), Pdf));
+            PdfPage page = TestImages.Open(Pdf).Pages[0];
+            Assert.Equal(30, page.Width.Point, 2);
+            Assert.Equal(22.5, page.Height.Point, 2);
+            Assert.StartsWith("q 30 0 0 22.500 0 0 cm /Im", TestImages.PageContent(page).Split('\n')[2]);
         }
 
         [Fact]

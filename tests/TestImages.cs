@@ -27,9 +27,10 @@ namespace Tests
         }
 
         /// <summary>
-        /// A JPEG whose JFIF header says 100 dpi (the encoder here writes no density).
+        /// A JPEG whose JFIF header says 100 dpi, or with storesResolution false none, as the
+        /// encoder here writes it.
         /// </summary>
-        public static string Jpeg(string folder, Color color)
+        public static string Jpeg(string folder, Color color, bool storesResolution = true)
         {
             string file = Path.Combine(folder, "photo.jpg");
             using (var bitmap = new Bitmap(40, 30))
@@ -38,6 +39,8 @@ namespace Tests
                     graphics.Clear(color);
                 bitmap.Save(file, ImageFormat.Jpeg);
             }
+            if (!storesResolution)
+                return file;
             byte[] bytes = File.ReadAllBytes(file);
             int jfif = System.Text.Encoding.ASCII.GetString(bytes).IndexOf("JFIF");
             bytes[jfif + 7] = 1;

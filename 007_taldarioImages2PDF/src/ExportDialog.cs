@@ -269,8 +269,8 @@ namespace taldario.Images2PDF
 
 						// Page size in millimetres from pixels and DPI: 1200 px at 300 DPI gives
 						// 1200/300*25.4 = 101.6 mm.
-						width = origWidth * 1.0 / image.HorizontalResolution * 2.54 * 10;
-						height = origHeight * 1.0 / image.VerticalResolution * 2.54 * 10;
+						width = origWidth * 1.0 / taldario.Tools.Tools.Dpi(image.HorizontalResolution) * 2.54 * 10;
+						height = origHeight * 1.0 / taldario.Tools.Tools.Dpi(image.VerticalResolution) * 2.54 * 10;
 						
 						if (exportParameters.ReducedResolution != 100)
 						{
@@ -295,8 +295,8 @@ namespace taldario.Images2PDF
 
 							// Uses the size the resize actually produced, divided by the source
 							// DPI.
-							width = realSize.Width * 1.0 / image.HorizontalResolution * 2.54 * 10;
-							height = realSize.Height * 1.0 / image.VerticalResolution * 2.54 * 10;
+							width = realSize.Width * 1.0 / taldario.Tools.Tools.Dpi(image.HorizontalResolution) * 2.54 * 10;
+							height = realSize.Height * 1.0 / taldario.Tools.Tools.Dpi(image.VerticalResolution) * 2.54 * 10;
 							
 							useReCompression = false;
 						}

@@ -44,7 +44,7 @@ namespace taldario.Images2PDF
                 return;
             }
 
-            var exportDialog = new ExportDialog(data) { images = ImportFiles(args, data.ImportSettings.ImageSettings) };
+            var exportDialog = new ExportDialog(data) { images = ImportFiles(args, data.ImportSettings.ImageSettings, translator) };
             exportDialog.Translate(translator);
             exportDialog.ShowDialog();
             if (!exportDialog.exported)
@@ -80,15 +80,21 @@ namespace taldario.Images2PDF
 
         /// <summary>
         /// Images2PDF lists are read through Import.LoadImagesList; every frame of an image file
-        /// becomes an entry with the import settings.
+        /// becomes an entry with the import settings. Import's warnings and a missing image are shown
+        /// in a message box, and the other files are still imported.
         /// </summary>
-        internal static List<Image> ImportFiles(IEnumerable<string> files, Image imageSettings)
+        internal static List<Image> ImportFiles(IEnumerable<string> files, Image imageSettings, ITranslator translator)
         {
             var images = new List<Image>();
             var import = new Import();
-            import.importEventHandler += (sender, e) => Console.Error.WriteLine(e.Description);
+            import.importEventHandler += (sender, e) => MessageBox.Show(e.Description, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             foreach (string file in files)
             {
+                if (!File.Exists(file))
+                {
+                    MessageBox.Show(translator.GetFormattedTranslation("Messages", "Message019", file), Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    continue;
+                }
                 if (Path.GetExtension(file).Equals(".images2pdf", StringComparison.OrdinalIgnoreCase))
                 {
                     images.AddRange(import.LoadImagesList(file, ListVersion) ?? new List<Image>());

@@ -167,13 +167,13 @@ namespace taldario.Images2PDF
 
                         // The resolutions are read before resizing so the later size sums can
                         // reuse the source dpi for the resized pixel count.
-                        float hRes = img.HorizontalResolution;
-                        float vRes = img.VerticalResolution;
+                        float hRes = taldario.Tools.Tools.Dpi(img.HorizontalResolution);
+                        float vRes = taldario.Tools.Tools.Dpi(img.VerticalResolution);
 
                         // Converts pixels to millimetres: pixels / dpi gives inches, times 25.4
                         // gives mm, e.g. 2480 px at 300 dpi is about 210 mm.
-                        width = (double)img.Width / (double)img.HorizontalResolution * 2.54 * 10;
-                        height = (double)img.Height / (double)img.VerticalResolution * 2.54 * 10;
+                        width = (double)img.Width / (double)hRes * 2.54 * 10;
+                        height = (double)img.Height / (double)vRes * 2.54 * 10;
 
                         if (pdfSettings.reduceImageSize)
                         {

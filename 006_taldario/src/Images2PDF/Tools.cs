@@ -454,6 +454,17 @@ namespace taldario.Tools
         }
 
         /// <summary>
+        /// The resolution of an image in dpi: 96, as the Windows graphics library gives, where the
+        /// image stores none and it reads as 0
+        /// </summary>
+        /// <param name="resolution">Resolution read from the image</param>
+        /// <returns>The resolution to size the image with</returns>
+        public static float Dpi(float resolution)
+        {
+            return resolution > 0 ? resolution : 96;
+        }
+
+        /// <summary>
         /// Search for chars that have a special meaning in a literal string and escapes them with a backslash
         /// </summary>
         /// <param name="value">Input string</param>
@@ -722,8 +733,8 @@ namespace taldario.Tools
             ImageCodecInfo imageInfoTiff = Tools.GetEncoderInfo("image/tiff");
             float sourceWidth = sourceImage.Width;
             float sourceHeight = sourceImage.Height;
-            float horizontalResolution = sourceImage.HorizontalResolution;
-            float verticalResolution = sourceImage.VerticalResolution;
+            float horizontalResolution = Dpi(sourceImage.HorizontalResolution);
+            float verticalResolution = Dpi(sourceImage.VerticalResolution);
             float sourceRatio = 0;
             float targetRatio = 0;
 
