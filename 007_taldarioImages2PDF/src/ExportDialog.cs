@@ -269,8 +269,10 @@ namespace taldario.Images2PDF
 
 						// Page size in millimetres from pixels and DPI: 1200 px at 300 DPI gives
 						// 1200/300*25.4 = 101.6 mm.
-						width = origWidth * 1.0 / taldario.Tools.Tools.Dpi(image.HorizontalResolution) * 2.54 * 10;
-						height = origHeight * 1.0 / taldario.Tools.Tools.Dpi(image.VerticalResolution) * 2.54 * 10;
+						float hRes = taldario.Tools.Tools.Dpi(image.HorizontalResolution);
+						float vRes = taldario.Tools.Tools.Dpi(image.VerticalResolution);
+						width = origWidth * 1.0 / hRes * 2.54 * 10;
+						height = origHeight * 1.0 / vRes * 2.54 * 10;
 						
 						if (exportParameters.ReducedResolution != 100)
 						{
@@ -295,8 +297,8 @@ namespace taldario.Images2PDF
 
 							// Uses the size the resize actually produced, divided by the source
 							// DPI.
-							width = realSize.Width * 1.0 / taldario.Tools.Tools.Dpi(image.HorizontalResolution) * 2.54 * 10;
-							height = realSize.Height * 1.0 / taldario.Tools.Tools.Dpi(image.VerticalResolution) * 2.54 * 10;
+							width = realSize.Width * 1.0 / hRes * 2.54 * 10;
+							height = realSize.Height * 1.0 / vRes * 2.54 * 10;
 							
 							useReCompression = false;
 						}

@@ -86,13 +86,14 @@ namespace taldario.Images2PDF
         internal static List<Image> ImportFiles(IEnumerable<string> files, Image imageSettings, ITranslator translator)
         {
             var images = new List<Image>();
+            void Warn(string text) => MessageBox.Show(text, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             var import = new Import();
-            import.importEventHandler += (sender, e) => MessageBox.Show(e.Description, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            import.importEventHandler += (sender, e) => Warn(e.Description);
             foreach (string file in files)
             {
                 if (!File.Exists(file))
                 {
-                    MessageBox.Show(translator.GetFormattedTranslation("Messages", "Message019", file), Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    Warn(translator.GetFormattedTranslation("Messages", "Message019", file));
                     continue;
                 }
                 if (Path.GetExtension(file).Equals(".images2pdf", StringComparison.OrdinalIgnoreCase))
