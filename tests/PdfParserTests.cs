@@ -27,7 +27,7 @@ namespace Tests
         {
             string input = TestFiles.PdfFile(folder, false,
                 "q " + TestFiles.TextPage("Dear reader", "[[Author:Smith]]") + " Q",
-                TestFiles.TextPage("[[Title:Annual", " Report]]", "[[Author:Jones]]", "[[SPLIT]]"),
+                TestFiles.TextPage("[[Title:Annual", " Report]]", "[[Author:Jones]]", "[[NoColon]]", "[[Url:http://example.org]]", "[[SPLIT]]"),
                 TestFiles.TextPage("after [[Kept:Token]]"));
 
             var parsed = new PdfParserFactory().BuildPdfParser("[[", "]]").ParseDocument(input);
@@ -35,7 +35,8 @@ namespace Tests
             Assert.Equal(2, parsed.NumberOfPages);
             Assert.Equal("Smith", parsed.UserToken.KeyValueDict["Author"]);
             Assert.Equal("Annual Report", parsed.UserToken.KeyValueDict["Title"]);
-            Assert.Equal(2, parsed.UserToken.KeyValueDict.Count);
+            Assert.Equal("http://example.org", parsed.UserToken.KeyValueDict["Url"]);
+            Assert.Equal(3, parsed.UserToken.KeyValueDict.Count);
             Assert.Equal(Path.GetDirectoryName(input), Path.GetDirectoryName(parsed.Filename));
             Assert.Equal(2, PageCount(parsed.Filename));
             Assert.Contains("(Dear reader)Tj", Text(parsed.Filename, 0));
@@ -60,6 +61,9 @@ namespace Tests
 
             string last = TestFiles.PdfFile(folder, false, TestFiles.TextPage("first"), TestFiles.TextPage("[[SPLIT]]"));
             Assert.Equal(0, PageCount(parser.ParseDocument(last).SplitDocument));
+
+            string beforeGroup = TestFiles.PdfFile(folder, false, TestFiles.TextPage("[[SPLIT]]") + " q " + TestFiles.TextPage("grouped") + " Q", TestFiles.TextPage("second"));
+            Assert.Equal(1, PageCount(parser.ParseDocument(beforeGroup).SplitDocument));
 
             string other = TestFiles.PdfFile(folder, false, TestFiles.TextPage("<<Name:Value>>", "[[Name:Ignored]]"));
             var withOtherSequences = new PdfParser("<<", ">>").ParseDocument(other);

@@ -79,8 +79,10 @@ namespace taldario.PDFCreator.Conversion.Processing.TalvoDorProcessing
                     {
                         var outGroup = GroupElement.CopyWithoutContent(outDocument, inGroup);
                         // The group's inner content is parsed into the copied group, so markers
-                        // inside groups are removed too; the copied group is what is written.
-                        parseResult = ParsePageForUserTokens(inGroup.Group.Content, outGroup.Group.Content, outDocument, parsedFile);
+                        // inside groups are removed too; the copied group is what is written. A split
+                        // marker found before the group stays in force.
+                        if (ParsePageForUserTokens(inGroup.Group.Content, outGroup.Group.Content, outDocument, parsedFile) == ParseResult.SplitDocument)
+                            parseResult = ParseResult.SplitDocument;
                         outContentGenerator.AppendContentElement(outGroup);
                         continue;
                     }
@@ -197,11 +199,14 @@ namespace taldario.PDFCreator.Conversion.Processing.TalvoDorProcessing
                     parseResult = ParseResult.SplitDocument;
                     continue;
                 }
-                // Every token other than the split marker must hold a colon. The key is what lies
-                // between the open sequence and the colon, and the value is what lies between the
-                // colon and the close sequence. For example, "[[Author:Smith]]" gives the key
-                // "Author" and the value "Smith".
-                var pair = tokenString.Split(':');
+                // Every token other than the split marker is split at its first colon. The key is
+                // what lies between the open sequence and the colon, and the value is what lies
+                // between the colon and the close sequence, colons included. For example,
+                // "[[Author:Smith]]" gives the key "Author" and the value "Smith". A token without
+                // a colon holds no pair and is left out.
+                var pair = tokenString.Split(new[] { ':' }, 2);
+                if (pair.Length < 2)
+                    continue;
                 var key = pair[0].Substring(_parameterOpenSequence.Length);
                 var value = pair[1].Substring(0, pair[1].Length - _parameterCloseSequence.Length);
 
