@@ -62,6 +62,17 @@ namespace Tests
             Assert.False(install.Verbose);
             Assert.False(install.Server);
             Assert.Null(install.PpdFile);
+
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("tr-TR");
+            try
+            {
+                Assert.True(((InstallPrinterCommand)parser.Parse(new[] { "InstallPrinter", "/name=P", "/portApplication=/a", "/InstallCertificateSilently" })).InstallCertificateSilently);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -98,6 +109,7 @@ namespace Tests
             Assert.Contains("installCertificateSilently     Don't \n", help);
             Assert.Contains("certific-\n", help);
             Assert.Contains("\n                               ", help);
+            Assert.Contains("installCertificateSilently     D-\n", CommandLineParserFactory.BuildParser(31).GetHelpText("RepairPrinter"));
         }
 
         [Fact]

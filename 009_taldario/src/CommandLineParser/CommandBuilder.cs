@@ -102,8 +102,8 @@ namespace CommandLineParser
                 {
                     try
                     {
-                        // ToLower uses the current culture.
-                        var k = keyValue.Key.ToLower();
+                        // The same under every culture, as the input keys are lowered.
+                        var k = keyValue.Key.ToLowerInvariant();
                         string value;
                         if (parameters.TryGetValue(k, out value))
                         {

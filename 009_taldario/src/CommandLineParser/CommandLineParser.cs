@@ -60,7 +60,7 @@ namespace CommandLineParser
                 }
 
                 var equals = arg.IndexOf('=');
-                var name = (equals < 0 ? arg.Substring(1) : arg.Substring(1, equals - 1)).ToLower();
+                var name = (equals < 0 ? arg.Substring(1) : arg.Substring(1, equals - 1)).ToLowerInvariant();
                 parameters[name] = equals < 0 ? "" : arg.Substring(equals + 1);
             }
 

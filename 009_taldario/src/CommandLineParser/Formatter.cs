@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -26,9 +27,9 @@ namespace CommandLineParser
                 .Concat(new[] {0})
                 .Max();
 
-            // Example: totalWidth 80, longest key 10, gap 5 gives a value column of 65. This can
-            // go to zero or below when keys are long.
-            var valueColumnWidth = totalWidth - keyColumnWidth - gapWidth;
+            // Example: totalWidth 80, longest key 10, gap 5 gives a value column of 65. When keys
+            // are long it is kept at 2, the least that holds a cut word's letter and hyphen.
+            var valueColumnWidth = Math.Max(totalWidth - keyColumnWidth - gapWidth, 2);
 
             // Continuation lines of a wrapped value are indented by an all-blank key column, so
             // the text stays aligned.

@@ -63,7 +63,7 @@ namespace taldario.PDFCreator.Setup.Shared.Helper
         private ushort GetNativeMachine()
         {
             // The handle belongs to this process object and is only used for the duration of the
-            // call.
+            // call; the object is disposed after it.
             var currentProcess = Process.GetCurrentProcess();
             var handle = currentProcess.Handle;
             try
@@ -80,6 +80,10 @@ namespace taldario.PDFCreator.Setup.Shared.Helper
                 // Reached when the call throws, for example when the entry point is missing on
                 // older Windows; 1 matches no ProcessorType, so the result falls through to X64.
                 return 1;
+            }
+            finally
+            {
+                currentProcess.Dispose();
             }
         }
     }
