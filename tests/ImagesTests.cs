@@ -51,6 +51,9 @@ namespace Tests
             Assert.Equal(Points(30 / 100.0 * 25.4), pdf.Pages[3].Width.Point, 2);
             byte[] secondFrame = TestImages.Inflate(TestImages.PageImages(pdf.Pages[3])[0].Stream.Value);
             Assert.Equal(new byte[] { 255, 255, 0 }, secondFrame.Take(3).ToArray());
+
+            Assert.Equal(0, convert.ConvertImages2PDF(images.GetRange(0, 1), new PDFSettings(), Pdf));
+            Assert.Equal(1, TestImages.Open(Pdf).PageCount);
         }
 
         [Fact]
@@ -69,8 +72,12 @@ namespace Tests
         public void ReducedImagesAreResizedAndNotTurnedTwice()
         {
             var images = new List<Image> { new Image { fileName = TestImages.Jpeg(folder, Color.Red, storesResolution: false), rotation = 90 } };
+            string[] tempFiles = Directory.GetFiles(Path.GetTempPath(), "tmp*.tmp");
             Assert.Equal(0, new taldario.Images2PDF.Convert().ConvertImages2PDF(images, new PDFSettings { reduceImageSize = true, reduceImageSizePercentage = 50 }, Pdf));
+            Assert.Empty(Directory.GetFiles(Path.GetTempPath(), "tmp*.tmp").Except(tempFiles));
             PdfPage page = TestImages.Open(Pdf).Pages[0];
+            Assert.Equal(22.5, page.Width.Point, 2);
+            Assert.Equal(30, page.Height.Point, 2);
             PdfDictionary image = TestImages.PageImages(page)[0];
             Assert.Equal(15, image.Elements.GetInteger("/Width"));
             Assert.Equal(20, image.Elements.GetInteger("/Height"));

@@ -73,19 +73,19 @@ namespace taldario.Images2PDF
 
         /// <summary>
         /// Deletion errors are swallowed, so a file that cannot be deleted stays behind and the
-        /// rest of the list is skipped.
+        /// rest of the list is still deleted.
         /// </summary>
         private void CleanUpTempFiles(List<string> fileNames)
         {
-            try
+            foreach (string f in fileNames)
             {
-                foreach (string f in fileNames)
+                try
                 {
                     File.Delete(f);
                 }
-            }
-            catch
-            {
+                catch
+                {
+                }
             }
 
         }
@@ -118,8 +118,9 @@ namespace taldario.Images2PDF
             {
                 stopConverting = false;
 
-                // The handler is added on every call, so reusing one instance sends each status
-                // more than once.
+                // Every call builds a new document, so a reused instance writes only this call's
+                // pages and sends each status once.
+                document = new Document();
                 document.progressEventHandler += Status;
                 document.Title = pdfSettings.title;
                 document.Author = pdfSettings.author;
@@ -165,8 +166,8 @@ namespace taldario.Images2PDF
                         if (rotation == 270)
                             img.RotateFlip(RotateFlipType.Rotate270FlipNone);
 
-                        // The resolutions are read before resizing so the later size sums can
-                        // reuse the source dpi for the resized pixel count.
+                        // The resolutions are read before resizing so the size of a reduced image
+                        // can be worked out from the source dpi.
                         float hRes = taldario.Tools.Tools.Dpi(img.HorizontalResolution);
                         float vRes = taldario.Tools.Tools.Dpi(img.VerticalResolution);
 
@@ -190,8 +191,10 @@ namespace taldario.Images2PDF
                             // index must point to its first frame from here on.
                             images[i].frameIndex = 0;
                             inputFileName = tempFileName;
-                            width = (double)finalSize.Width / (double)hRes * 2.54 * 10;
-                            height = (double)finalSize.Height / (double)vRes * 2.54 * 10;
+                            // The reduced image keeps the page size: its resolution is reduced by the
+                            // same ratio as its pixels.
+                            width = (double)finalSize.Width / ((double)hRes * finalSize.Width / img.Width) * 2.54 * 10;
+                            height = (double)finalSize.Height / ((double)vRes * finalSize.Height / img.Height) * 2.54 * 10;
                             // The temp file has been re-encoded, so the original JPEG data can no
                             // longer be passed through and the JPEG filter is turned off for all
                             // later images too.
@@ -251,20 +254,24 @@ namespace taldario.Images2PDF
                 // The timer hands a cancel request on to the running Save.
                 using (new System.Threading.Timer(timer_Tick, null, 0, 100))
                     fileSize = document.Save(destinationFileName);
-                // A size of zero is taken to mean the save did not finish, so no finish status is
-                // sent.
+                // A size of zero is taken to mean the save was stopped, so no finish status is
+                // sent and the convert counts as cancelled.
                 if (fileSize != 0L)
                     SendStatus(-3, 0, "Step 2 of 2: Finish");
                 exportFileSize = fileSize;
 
-                return 0;
+                return fileSize != 0L ? 0 : -1;
             }
             catch (OutOfMemoryException)
             {
-                CleanUpTempFiles(tempFiles);
-
                 SendStatus(-2, 0, "Image \"" + inputFileName + "\" is invalid.");
                 return -2;
+            }
+            finally
+            {
+                // The reduced temp files are deleted after every run, once the document is saved,
+                // stopped or failed.
+                CleanUpTempFiles(tempFiles);
             }
         }
     }

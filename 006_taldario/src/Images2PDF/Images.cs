@@ -290,52 +290,59 @@ namespace taldario.Images2PDF
             // Numbers are written in the current culture, so a list saved with comma decimals may
             // not read back the same on another locale.
             XmlTextWriter xmlFile = new XmlTextWriter(fileName, Encoding.UTF8);
-            xmlFile.Formatting = Formatting.Indented;
-            xmlFile.WriteStartDocument();
-            xmlFile.WriteStartElement("Images2PDFList");
-
-            xmlFile.WriteStartElement("Header");
-            xmlFile.WriteElementString("CreateDate", images2PDFListHeader.createDate.ToString(this.dateTimeFormat));
-            xmlFile.WriteElementString("Images2PDFListVersion", images2PDFListHeader.images2PDFListVersion.ToString());
-            xmlFile.WriteElementString("PlatformID", images2PDFListHeader.platformID.ToString());
-            xmlFile.WriteElementString("OperatingSystemVersion", images2PDFListHeader.operatingSystemVersion.ToString());
-            // ServicePack must not be null here, or ToString throws and the file is left
-            // unfinished.
-            xmlFile.WriteElementString("ServicePack", images2PDFListHeader.servicePack.ToString());
-            xmlFile.WriteElementString("CommonLanguageRuntimeVersion", images2PDFListHeader.commonLanguageRuntimeVersion.ToString());
-            xmlFile.WriteElementString("AssemblyVersion", images2PDFListHeader.assemblyVersion.ToString());
-            xmlFile.WriteEndElement();
-
-            xmlFile.WriteStartElement("Data");
-            foreach (Image image in images)
+            try
             {
-                xmlFile.WriteStartElement("Image");
-                xmlFile.WriteStartElement("Borders");
-                xmlFile.WriteElementString("Bottom", image.borders.bottom.ToString());
-                xmlFile.WriteElementString("Left", image.borders.left.ToString());
-                xmlFile.WriteElementString("Right", image.borders.right.ToString());
-                xmlFile.WriteElementString("Top", image.borders.top.ToString());
+                xmlFile.Formatting = Formatting.Indented;
+                xmlFile.WriteStartDocument();
+                xmlFile.WriteStartElement("Images2PDFList");
+
+                xmlFile.WriteStartElement("Header");
+                xmlFile.WriteElementString("CreateDate", images2PDFListHeader.createDate.ToString(this.dateTimeFormat));
+                xmlFile.WriteElementString("Images2PDFListVersion", images2PDFListHeader.images2PDFListVersion.ToString());
+                xmlFile.WriteElementString("PlatformID", images2PDFListHeader.platformID.ToString());
+                xmlFile.WriteElementString("OperatingSystemVersion", images2PDFListHeader.operatingSystemVersion.ToString());
+                // ServicePack must not be null here, or ToString throws and the file is left
+                // unfinished.
+                xmlFile.WriteElementString("ServicePack", images2PDFListHeader.servicePack.ToString());
+                xmlFile.WriteElementString("CommonLanguageRuntimeVersion", images2PDFListHeader.commonLanguageRuntimeVersion.ToString());
+                xmlFile.WriteElementString("AssemblyVersion", images2PDFListHeader.assemblyVersion.ToString());
                 xmlFile.WriteEndElement();
-                // Colours are stored as HTML colour strings, which must be parsable on load.
-                xmlFile.WriteElementString("BackgroundColor", System.Drawing.ColorTranslator.ToHtml(image.backgroundColor));
-                xmlFile.WriteElementString("CutLines", image.cutLines.ToString());
-                xmlFile.WriteElementString("FileName", image.fileName.ToString());
-                xmlFile.WriteElementString("FileSize", image.fileSize.ToString());
-                xmlFile.WriteElementString("FrameIndex", image.frameIndex.ToString());
-                xmlFile.WriteElementString("FramesCount", image.framesCount.ToString());
-                xmlFile.WriteElementString("Height", image.height.ToString());
-                xmlFile.WriteElementString("IsChecked", image.isChecked.ToString());
-                xmlFile.WriteElementString("PaperOrientation", image.paperOrientation.ToString());
-                xmlFile.WriteElementString("PaperSize", image.paperSize.ToString());
-                xmlFile.WriteElementString("Rotation", image.rotation.ToString());
-                xmlFile.WriteElementString("UseBorders", image.useBorders.ToString());
-                xmlFile.WriteElementString("Width", image.width.ToString());
+
+                xmlFile.WriteStartElement("Data");
+                foreach (Image image in images)
+                {
+                    xmlFile.WriteStartElement("Image");
+                    xmlFile.WriteStartElement("Borders");
+                    xmlFile.WriteElementString("Bottom", image.borders.bottom.ToString());
+                    xmlFile.WriteElementString("Left", image.borders.left.ToString());
+                    xmlFile.WriteElementString("Right", image.borders.right.ToString());
+                    xmlFile.WriteElementString("Top", image.borders.top.ToString());
+                    xmlFile.WriteEndElement();
+                    // Colours are stored as HTML colour strings, which must be parsable on load.
+                    xmlFile.WriteElementString("BackgroundColor", System.Drawing.ColorTranslator.ToHtml(image.backgroundColor));
+                    xmlFile.WriteElementString("CutLines", image.cutLines.ToString());
+                    xmlFile.WriteElementString("FileName", image.fileName.ToString());
+                    xmlFile.WriteElementString("FileSize", image.fileSize.ToString());
+                    xmlFile.WriteElementString("FrameIndex", image.frameIndex.ToString());
+                    xmlFile.WriteElementString("FramesCount", image.framesCount.ToString());
+                    xmlFile.WriteElementString("Height", image.height.ToString());
+                    xmlFile.WriteElementString("IsChecked", image.isChecked.ToString());
+                    xmlFile.WriteElementString("PaperOrientation", image.paperOrientation.ToString());
+                    xmlFile.WriteElementString("PaperSize", image.paperSize.ToString());
+                    xmlFile.WriteElementString("Rotation", image.rotation.ToString());
+                    xmlFile.WriteElementString("UseBorders", image.useBorders.ToString());
+                    xmlFile.WriteElementString("Width", image.width.ToString());
+                    xmlFile.WriteEndElement();
+                }
                 xmlFile.WriteEndElement();
+                xmlFile.WriteEndElement();
+                xmlFile.Flush();
             }
-            xmlFile.WriteEndElement();
-            xmlFile.WriteEndElement();
-            xmlFile.Flush();
-            xmlFile.Close();
+            finally
+            {
+                // The writer is closed even when a write throws, so the file is not left open.
+                xmlFile.Close();
+            }
         }
     }
 }

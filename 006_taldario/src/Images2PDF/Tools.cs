@@ -84,7 +84,7 @@ namespace taldario.Tools
             {
                 return PlatformID.MacOSX;
             }
-            return PlatformID.Win32NT;
+            return defaultValue;
         }
 
         /// <summary>
@@ -681,6 +681,7 @@ namespace taldario.Tools
                         // next images
                         newImage = Image.FromStream(imageStream);
                         image.SaveAdd(newImage, encoderParamsLastFrame);
+                        newImage.Dispose();
                     }
                     imageStream.Close();
                     if (File.Exists(tempFileName))
@@ -886,7 +887,7 @@ namespace taldario.Tools
         {
             try
             {
-                Image.FromFile(fileName);
+                Image.FromFile(fileName).Dispose();
             }
             catch (OutOfMemoryException)
             {
@@ -956,7 +957,8 @@ namespace taldario.Tools
                         // frame then gets a plane whether or not it has transparency.
                         if (backGroundColor != Color.Empty)
                         {
-                            image = AddBackGroundPlane(image, backGroundColor);
+                            using (Image plain = image)
+                                image = AddBackGroundPlane(plain, backGroundColor);
                         }
                         image.Save(destinationFileName, imageInfoTiff, encoderParamsFirstFrame);
                     }
@@ -966,12 +968,15 @@ namespace taldario.Tools
                         newImage = Image.FromStream(imageStream);
                         if (backGroundColor != Color.Empty)
                         {
-                            newImage = AddBackGroundPlane(newImage, backGroundColor);
+                            using (Image plain = newImage)
+                                newImage = AddBackGroundPlane(plain, backGroundColor);
                         }
                         image.SaveAdd(newImage, encoderParamsLastFrame);
+                        newImage.Dispose();
                     }
                     imagesCount++;
                 }
+                sourceImage.Dispose();
             }
             // With an empty array, nothing is saved, no destination file is created, and 0 is
             // returned.
