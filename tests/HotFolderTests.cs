@@ -62,6 +62,9 @@ namespace Tests
 
             Assert.Equal(0, RunProgram(home, "-restore=" + backup));
             Assert.True(TwoHotFolders().Equals(Load(current)));
+
+            Assert.Equal(0, RunProgram(home, "/restore=" + Path.Combine(folder, "missing.ini")));
+            Assert.True(TwoHotFolders().Equals(Load(current)));
         }
 
         [Fact]

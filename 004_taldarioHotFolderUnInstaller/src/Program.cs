@@ -33,9 +33,10 @@ namespace taldario.HotFolderUnInstaller
             settingsUtility.Settings = new Settings(new IniStorage());
             var newSettings = new Settings(new IniStorage());
             // The file is read through the manager's upgrade routine, so a backup in an older
-            // format is converted before it is saved.
-            newSettings.LoadData(filePath, settingsUtility.UpgradeSettings);
-            settingsUtility.SaveSettings(newSettings);
+            // format is converted before it is saved. A backup that cannot be read leaves the
+            // current settings as they are.
+            if (newSettings.LoadData(filePath, settingsUtility.UpgradeSettings))
+                settingsUtility.SaveSettings(newSettings);
         }
 
         private static void BackUpSettingsToFile(string filePath)
