@@ -54,7 +54,7 @@ namespace Talvodor.Pdf
          * @param obj - [in] object to compare
          * @return true in the case of equality
          */
-        public override bool Equals(object obj) { return (PDFRect)obj == this; }
+        public override bool Equals(object obj) { return obj is PDFRect && (PDFRect)obj == this; }
 
         public override int GetHashCode()
         {
@@ -131,7 +131,7 @@ namespace Talvodor.Pdf
         /// </summary>
         /// <param name="obj">[in] object to compare</param>
         /// <returns>True in the case of equality</returns>
-        public override bool Equals(object obj) { return (PDFDate)obj == this; }
+        public override bool Equals(object obj) { return obj is PDFDate && (PDFDate)obj == this; }
 
         public override int GetHashCode()
         {
