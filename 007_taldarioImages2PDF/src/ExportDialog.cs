@@ -83,15 +83,17 @@ namespace taldario.Images2PDF
 
 		void btnFilename_Click(object sender, EventArgs e)
 		{
-			SaveFileDialog saveFileDialog = new SaveFileDialog();
-			saveFileDialog.CheckPathExists = true;
-			saveFileDialog.Filter = translator.GetTranslation("taldario.Images2PDF.ExportDialog.Text", "PDFFiles") + " (*.pdf)|*.pdf";
-
-			if (saveFileDialog.ShowDialog() == DialogResult.OK)
+			using (SaveFileDialog saveFileDialog = new SaveFileDialog())
 			{
-				exportFilename = saveFileDialog.FileName;
-				txtFilename.Text = exportFilename;
-				btnExport.Enabled = true;
+				saveFileDialog.CheckPathExists = true;
+				saveFileDialog.Filter = translator.GetTranslation("taldario.Images2PDF.ExportDialog.Text", "PDFFiles") + " (*.pdf)|*.pdf";
+
+				if (saveFileDialog.ShowDialog() == DialogResult.OK)
+				{
+					exportFilename = saveFileDialog.FileName;
+					txtFilename.Text = exportFilename;
+					btnExport.Enabled = true;
+				}
 			}
 		}
 
@@ -209,6 +211,7 @@ namespace taldario.Images2PDF
 			int imageObjectNumber;
 			int pageObjectNumber;
 			string filename = "";
+			List<string> tempFiles = new List<string>();
 
 			try
 			{
@@ -230,8 +233,8 @@ namespace taldario.Images2PDF
 					bool fileExist = File.Exists(filename);
 					bool fileNameExist = false;
 					bool uniqueImageFileName = false;
-					// One entry per distinct file and frame; their sizes are summed into
-					// imagesFileSize after saving.
+					// One entry per distinct file, since each of its frames carries the whole file's
+					// size; their sizes are summed into imagesFileSize after saving.
 					ImageDataObject imageDataObject = new ImageDataObject(filename.ToLower(), images[ctr].fileSize, images[ctr].frameIndex);
 
 					foreach (ImageDataObject temp in imageObjectList)
@@ -239,20 +242,11 @@ namespace taldario.Images2PDF
 						if (temp.fileName.Equals(filename, StringComparison.CurrentCultureIgnoreCase))
 						{
 							fileNameExist = true;
-                            foreach (ImageDataObject temp2 in imageObjectList)
-							{
-                                if (temp2.frameIndex.Equals(images[ctr].frameIndex))
-                                {
-                                    uniqueImageFileName = true;
-                                    break;
-                                }
-							}
-                            if (uniqueImageFileName)
-                                break;
+							break;
 						}
 					}
 
-                    // A file not seen before always counts as unique.
+                    // Only a file not seen before counts as unique.
                     if (!fileNameExist)
                         uniqueImageFileName = true;
 
@@ -277,6 +271,7 @@ namespace taldario.Images2PDF
 						if (exportParameters.ReducedResolution != 100)
 						{
 							string tempFile = Path.GetTempFileName();
+							tempFiles.Add(tempFile);
 							
 							// Target pixel size at the chosen percentage: 50 of a 2000x1000 image
 							// gives 1000x500.
@@ -296,9 +291,9 @@ namespace taldario.Images2PDF
 							filename = tempFile;
 
 							// Uses the size the resize actually produced, divided by the source
-							// DPI.
-							width = realSize.Width * 1.0 / hRes * 2.54 * 10;
-							height = realSize.Height * 1.0 / vRes * 2.54 * 10;
+							// DPI reduced by the same ratio, so the page keeps its size.
+							width = realSize.Width * 1.0 / (hRes * realSize.Width / origWidth) * 2.54 * 10;
+							height = realSize.Height * 1.0 / (vRes * realSize.Height / origHeight) * 2.54 * 10;
 							
 							useReCompression = false;
 						}
@@ -413,6 +408,12 @@ namespace taldario.Images2PDF
 			catch (System.Exception ex)
 			{
 				MessageBox.Show(translator.GetFormattedTranslation("Messages", "Message001", ex.Message, ex.GetType().ToString(), ex.StackTrace, ex.Source), Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
+			finally
+			{
+				// The reduced temp files are only needed until the document is saved.
+				foreach (string tempFile in tempFiles)
+					File.Delete(tempFile);
 			}
 		}
 
