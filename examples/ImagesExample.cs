@@ -5,9 +5,10 @@ using taldario.Images2PDF;
 namespace Examples
 {
     /// <summary>
-    /// Convert (006): images to one PDF. Each image argument may carry options after '@': a paper
-    /// size (A4, A5, ...: with borders and short cut lines), a rotation (90, 180, 270) or "long"
-    /// cut lines, for example photo.png@A4@90. Every frame of a multi-page TIFF becomes a page.
+    /// Convert (taldario): images to one PDF. Each image argument may carry options after '@': a
+    /// paper size (A4, A5, ...: with borders and short cut lines), a rotation (90, 180, 270) or
+    /// "long" cut lines, for example photo.png@A4@90. Every frame of a multi-page TIFF becomes a
+    /// page.
     /// </summary>
     internal static class ImagesExample
     {

@@ -4,7 +4,8 @@ using taldario.PDFCreator.Conversion.Processing.TalvoDorProcessing;
 namespace Examples
 {
     /// <summary>
-    /// PdfParser (005): removes the [[Key:Value]] tokens from a PDF and splits it at [[SPLIT]].
+    /// PdfParser (taldario.PDFCreator.Conversion.Processing): removes the [[Key:Value]] tokens from
+    /// a PDF and splits it at [[SPLIT]].
     /// </summary>
     internal static class ParseExample
     {

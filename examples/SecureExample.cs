@@ -5,8 +5,9 @@ using Talvodor.PdfSecure;
 namespace Examples
 {
     /// <summary>
-    /// Secure (002): opens a PDF, sets and reads an info entry, adds a signature, saves it with
-    /// passwords and permissions and in memory, and shows the error texts of a failed call.
+    /// Secure (Talvodor.PdfSecure): opens a PDF, sets and reads an info entry, adds a signature,
+    /// saves it with passwords and permissions and in memory, and shows the error texts of a failed
+    /// call.
     /// </summary>
     internal static class SecureExample
     {

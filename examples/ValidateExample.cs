@@ -5,7 +5,7 @@ using Talvodor.PdfValidate;
 namespace Examples
 {
     /// <summary>
-    /// PdfValidator (008): validates a PDF against PDF/A-1b and prints each error.
+    /// PdfValidator (Talvodor.PdfValidate): validates a PDF against PDF/A-1b and prints each error.
     /// </summary>
     internal static class ValidateExample
     {

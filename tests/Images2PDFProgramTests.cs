@@ -21,13 +21,13 @@ namespace Tests
             get
             {
                 string directory = Path.GetDirectoryName(typeof(Images2PDFProgramTests).Assembly.Location);
-                while (!Directory.Exists(Path.Combine(directory, "007_taldarioImages2PDF")))
+                while (!Directory.Exists(Path.Combine(directory, "taldario.Images2PDF")))
                     directory = Path.GetDirectoryName(directory);
                 return directory;
             }
         }
 
-        private static Translator English => new Translator(Path.Combine(Root, "007_taldarioImages2PDF", "languages", "English.ini"));
+        private static Translator English => new Translator(Path.Combine(Root, "taldario.Images2PDF", "languages", "English.ini"));
 
         [Fact]
         public void TranslatorSetsTheTextsOfAFormAndItsControls()
@@ -55,7 +55,7 @@ namespace Tests
         {
             var asked = new Regex("Get(?:Formatted)?Translation\\(\\s*\"([^\"]+)\",\\s*\"([^\"]+)\"");
             Translator english = English;
-            foreach (string source in Directory.GetFiles(Path.Combine(Root, "007_taldarioImages2PDF", "src"), "*.cs"))
+            foreach (string source in Directory.GetFiles(Path.Combine(Root, "taldario.Images2PDF", "src"), "*.cs"))
                 foreach (Match match in asked.Matches(File.ReadAllText(source)))
                     Assert.NotEqual(match.Groups[2].Value, english.GetTranslation(match.Groups[1].Value, match.Groups[2].Value));
 
@@ -89,7 +89,7 @@ namespace Tests
         [Fact]
         public void TheStartFallsBackToEnglish()
         {
-            List<Language> languages = Language.FindLanguages(Path.Combine(Root, "007_taldarioImages2PDF", "languages"));
+            List<Language> languages = Language.FindLanguages(Path.Combine(Root, "taldario.Images2PDF", "languages"));
             Assert.Equal("English", languages.Single().CommonName);
             Assert.Equal("PDF files", Program.LoadTranslator(languages, "Klingon").GetTranslation("taldario.Images2PDF.ExportDialog.Text", "PDFFiles"));
         }
