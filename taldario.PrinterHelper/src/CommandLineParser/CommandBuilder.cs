@@ -81,7 +81,7 @@ namespace CommandLineParser
             {
                 if (_parameterSpecifications.ContainsKey(name))
                 {
-                    throw new ParserConfigurationException($"The Parameter {name} is already defined!");
+                    throw new ParserConfigurationException(string.Format(Messages.ParameterAlreadyDefined, name));
                 }
 
                 _parameterSpecifications.Add(name, specification);
@@ -123,7 +123,7 @@ namespace CommandLineParser
                     }
                     catch (ParseException e)
                     {
-                        throw new ParseException($"Invalid Parameter {keyValue.Key}: {e.Message}");
+                        throw new ParseException(string.Format(Messages.ParameterInvalid, keyValue.Key, e.Message));
                     }
                 }
 
@@ -131,12 +131,12 @@ namespace CommandLineParser
                 // listed in one message.
                 if (unusedParameters.Count > 0)
                 {
-                    throw new ParseException($"Unknown parameters: {Formatter.CommaSeparatedList(unusedParameters)}");
+                    throw new ParseException(string.Format(Messages.ParametersNotKnown, Formatter.CommaSeparatedList(unusedParameters)));
                 }
 
                 if (missingParameters.Count > 0)
                 {
-                    throw new ParseException($"Missing parameters: {Formatter.CommaSeparatedList(missingParameters)}");
+                    throw new ParseException(string.Format(Messages.ParametersMissing, Formatter.CommaSeparatedList(missingParameters)));
                 }
 
                 // The validator runs only after every field is set and the set of names is

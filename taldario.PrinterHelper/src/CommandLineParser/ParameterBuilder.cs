@@ -24,7 +24,7 @@ namespace CommandLineParser
             }
             catch (Exception e)
             {
-                throw new ParserConfigurationException("Could not access the field on the command object!", e);
+                throw new ParserConfigurationException(Messages.ParameterNoExpression, e);
             }
 
             // A parser given explicitly takes precedence. Otherwise only DateTime, int, string and
@@ -33,8 +33,7 @@ namespace CommandLineParser
 
             if (_converter == null)
             {
-                throw new ParserConfigurationException(
-                    "No value parser was specified and no default parser was found!");
+                throw new ParserConfigurationException(Messages.ParameterNoParserFound);
             }
 
             return new ParameterSpecification

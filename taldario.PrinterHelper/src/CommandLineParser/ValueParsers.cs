@@ -36,7 +36,7 @@ namespace CommandLineParser
                 return result;
             }
 
-            throw new ParseException($"Not a valid integer: {s}");
+            throw new ParseException(string.Format(Messages.ParserIntegerInvalid, s));
         }
 
         public static bool BooleanParser(string s)
@@ -53,7 +53,7 @@ namespace CommandLineParser
                 return result;
             }
 
-            throw new ParseException($"Not a valid Date: {s}");
+            throw new ParseException(string.Format(Messages.ParserDateInvalid, s));
         }
 
         /// <summary>
