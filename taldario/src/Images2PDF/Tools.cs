@@ -562,7 +562,7 @@ namespace taldario.Tools
             }
             // This is a bit test, not an equality test. It runs after the exact match above, so
             // that exact value is never reported as Indexed.
-            if ((format & 65536) != 0)
+            if ((format & (int)PixelFormat.Indexed) != 0)
             {
                 // indexed format
                 return ImageColorFormat.Indexed;

@@ -42,7 +42,7 @@ namespace taldario.PrinterHelper.PlainClasses
             // thumbprint must keep the same casing in both fields.
             foreach (string i in this.PrinterCertificateThumbprints.Where(i => i != this.PrinterCertificateThumbprintCurrent))
             {
-                if (this._x509StoreWrapper.IsCertificateInstalled(StoreName.TrustedPublisher, i))
+                if (this._x509StoreWrapper.IsCertificateInstalled(TRUSTED_PUBLISHER, i))
                     list.Add(i);
             }
             return list;
