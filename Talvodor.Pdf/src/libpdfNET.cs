@@ -272,7 +272,7 @@ namespace Talvodor.Pdf
             {
                 // The return value is -1 when the stream cannot report its position, for example
                 // when it is not seekable.
-                return (Int64)m_stream.Position;
+                return m_stream.Position;
             }
             catch
             {

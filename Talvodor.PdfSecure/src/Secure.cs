@@ -768,9 +768,7 @@ namespace Talvodor.PdfSecure
             // returns.
             Talvodor.Pdf.TPDFStreamDescriptor sd = new Talvodor.Pdf.TPDFStreamDescriptor(stream);
 
-            bool bResult = PdfSecureSetMetadataStream(this.handle, ref sd);
-
-            return bResult;
+            return PdfSecureSetMetadataStream(this.handle, ref sd);
         }
 
         /// <summary>

@@ -280,7 +280,7 @@ namespace taldario.Images2PDF
 							
 							Size reduceSize = new Size(sizeX, sizeY);
 							
-							Size realSize = new Size();
+							Size realSize;
 							
 							taldario.Tools.Tools.ResizeImage(image, images[ctr].frameIndex, tempFile, reduceSize, out realSize);
 
@@ -311,8 +311,8 @@ namespace taldario.Images2PDF
 					else
 					{
 						page = new Document.Page(
-							(double)Paper.Width(images[ctr].paperSize, images[ctr].paperOrientation),
-							(double)Paper.Height(images[ctr].paperSize, images[ctr].paperOrientation), images[ctr].backgroundColor);
+							Paper.Width(images[ctr].paperSize, images[ctr].paperOrientation),
+							Paper.Height(images[ctr].paperSize, images[ctr].paperOrientation), images[ctr].backgroundColor);
 					}
 
 					pageObjectNumber = this.document.AddPDFObject(page);
@@ -353,16 +353,16 @@ namespace taldario.Images2PDF
 							DrawingTools.AdjustObjectBox(
 								width,
 								height,
-								(double)Paper.Width(images[ctr].paperSize, images[ctr].paperOrientation),
-								(double)Paper.Height(images[ctr].paperSize, images[ctr].paperOrientation),
+								Paper.Width(images[ctr].paperSize, images[ctr].paperOrientation),
+								Paper.Height(images[ctr].paperSize, images[ctr].paperOrientation),
 								out destX, out destY, out destSizeX, out destSizeY, borders);
 						else
 						{
 							DrawingTools.AdjustObjectBox(
 								height,
 								width,
-								(double)Paper.Width(images[ctr].paperSize, images[ctr].paperOrientation),
-								(double)Paper.Height(images[ctr].paperSize, images[ctr].paperOrientation),
+								Paper.Width(images[ctr].paperSize, images[ctr].paperOrientation),
+								Paper.Height(images[ctr].paperSize, images[ctr].paperOrientation),
 								out destX, out destY, out destSizeX, out destSizeY, borders);
 						}
 

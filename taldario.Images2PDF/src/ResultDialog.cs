@@ -54,7 +54,7 @@ namespace taldario.Images2PDF
 			{
 				// Ratio of PDF size to image size, e.g. 500,000 over 2,000,000 gives 0.25, shown
 				// as "25.00%"; a PDF bigger than its images gives over 100%.
-				double compressRate = (double)pdfFileSize / (double)imagesFileSize;
+				double compressRate = (double)pdfFileSize / imagesFileSize;
 				lblCompressRateValue.Text = string.Format("{0:0.00%}", compressRate);
 			}
 			else

@@ -177,7 +177,7 @@ namespace taldario.PDFCreator.Conversion.Processing.TalvoDorProcessing
                 var token = "";
                 foreach (var letter in substring)
                 {
-                    if (((IEnumerable<char>)_parameterCloseSequence).Contains(letter))
+                    if (_parameterCloseSequence.Contains(letter))
                     {
                         token += _parameterCloseSequence;
                         tokens.Add(token);

@@ -173,8 +173,8 @@ namespace taldario.Images2PDF
 
                         // Converts pixels to millimetres: pixels / dpi gives inches, times 25.4
                         // gives mm, e.g. 2480 px at 300 dpi is about 210 mm.
-                        width = (double)img.Width / (double)hRes * 2.54 * 10;
-                        height = (double)img.Height / (double)vRes * 2.54 * 10;
+                        width = (double)img.Width / hRes * 2.54 * 10;
+                        height = (double)img.Height / vRes * 2.54 * 10;
 
                         if (pdfSettings.reduceImageSize)
                         {
@@ -182,8 +182,8 @@ namespace taldario.Images2PDF
                             tempFiles.Add(tempFileName);
                             // The percentage scales each side, e.g. 50 on a 2000 x 1000 image
                             // gives 1000 x 500 pixels.
-                            int newW = (int)System.Math.Round((pdfSettings.reduceImageSizePercentage / 100d) * (double)img.Width);
-                            int newH = (int)System.Math.Round((pdfSettings.reduceImageSizePercentage / 100d) * (double)img.Height);
+                            int newW = (int)System.Math.Round((pdfSettings.reduceImageSizePercentage / 100d) * img.Width);
+                            int newH = (int)System.Math.Round((pdfSettings.reduceImageSizePercentage / 100d) * img.Height);
                             Size newSize = new System.Drawing.Size(newW, newH);
                             Size finalSize;
                             taldario.Tools.Tools.ResizeImage(img, images[i].frameIndex, tempFileName, newSize, out finalSize);
@@ -193,8 +193,8 @@ namespace taldario.Images2PDF
                             inputFileName = tempFileName;
                             // The reduced image keeps the page size: its resolution is reduced by the
                             // same ratio as its pixels.
-                            width = (double)finalSize.Width / ((double)hRes * finalSize.Width / img.Width) * 2.54 * 10;
-                            height = (double)finalSize.Height / ((double)vRes * finalSize.Height / img.Height) * 2.54 * 10;
+                            width = finalSize.Width / ((double)hRes * finalSize.Width / img.Width) * 2.54 * 10;
+                            height = finalSize.Height / ((double)vRes * finalSize.Height / img.Height) * 2.54 * 10;
                             // The temp file has been re-encoded, so the original JPEG data can no
                             // longer be passed through and the JPEG filter is turned off for all
                             // later images too.

@@ -621,8 +621,8 @@ namespace taldario.Tools
             // used, so the result fits inside size and keeps the aspect ratio. For example, a
             // 2000x1000 source into 800x800 gives ratios 0.4 and 0.8, so the result is 800x400. A
             // 1000x2000 source gives 400x800.
-            sourceRatio = (float)size.Width / (float)sourceWidth;
-            targetRatio = (float)size.Height / (float)sourceHeight;
+            sourceRatio = (float)size.Width / sourceWidth;
+            targetRatio = (float)size.Height / sourceHeight;
             int targetWidth;
             int targetHeight;
             if (targetRatio < sourceRatio)

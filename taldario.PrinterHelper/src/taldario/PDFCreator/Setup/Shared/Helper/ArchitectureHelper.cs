@@ -50,14 +50,13 @@ namespace taldario.PDFCreator.Setup.Shared.Helper
         {
             // The native machine code maps to the runtime's Architecture enum; any value not
             // listed, including 0 and the fallback 1 from GetNativeMachine, is reported as X64.
-            var architecture = GetNativeMachine() switch
+            return GetNativeMachine() switch
             {
                 (ushort)ProcessorType.ARMNT => System.Runtime.InteropServices.Architecture.Arm,
                 (ushort)ProcessorType.ARM64 => System.Runtime.InteropServices.Architecture.Arm64,
                 (ushort)ProcessorType.I386 => System.Runtime.InteropServices.Architecture.X86,
                 _ => System.Runtime.InteropServices.Architecture.X64, // AMD64
             };
-            return architecture;
         }
 
         private ushort GetNativeMachine()
