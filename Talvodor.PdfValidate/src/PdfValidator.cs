@@ -449,14 +449,14 @@ namespace Talvodor.PdfValidate
       public string GetCategoryText(PDFConformanceCategory conformanceCategory)
       {
          // The returned text is native memory that is copied and not freed here.
-         var handle2 = PdfValidatorGetCategoryTextW(handle, conformanceCategory);
+         var stringValueHandle = PdfValidatorGetCategoryTextW(handle, conformanceCategory);
          // A category without text gives null rather than an empty string.
-         if (handle2 == IntPtr.Zero)
+         if (stringValueHandle == IntPtr.Zero)
          {
             return null;
          }
 
-         return Marshal.PtrToStringUni(handle2);
+         return Marshal.PtrToStringUni(stringValueHandle);
       }
 
       [DllImport("PdfValidatorAPI.dll", CharSet = CharSet.Unicode)]

@@ -93,7 +93,7 @@ namespace CommandLineParser
             /// </summary>
             public ICommand Parse(Dictionary<string, string> parameters)
             {
-                var t = new T();
+                var command = new T();
 
                 var unusedParameters = new HashSet<string>(parameters.Keys);
                 var missingParameters = new List<string>();
@@ -103,18 +103,18 @@ namespace CommandLineParser
                     try
                     {
                         // The same under every culture, as the input keys are lowered.
-                        var k = keyValue.Key.ToLowerInvariant();
+                        var name = keyValue.Key.ToLowerInvariant();
                         string value;
-                        if (parameters.TryGetValue(k, out value))
+                        if (parameters.TryGetValue(name, out value))
                         {
-                            keyValue.Value.SetValueOn(t, value);
-                            unusedParameters.Remove(k);
+                            keyValue.Value.SetValueOn(command, value);
+                            unusedParameters.Remove(name);
                         }
                         else if (keyValue.Value.IsOptional)
                         {
                             // A null value makes SetValueOn write the default, so optional fields
                             // left out still get assigned.
-                            keyValue.Value.SetValueOn(t, null);
+                            keyValue.Value.SetValueOn(command, null);
                         }
                         else
                         {
@@ -141,9 +141,9 @@ namespace CommandLineParser
 
                 // The validator runs only after every field is set and the set of names is
                 // complete.
-                Validate?.Invoke(t);
+                Validate?.Invoke(command);
 
-                return t;
+                return command;
             }
         }
     }

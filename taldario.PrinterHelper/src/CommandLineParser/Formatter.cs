@@ -56,9 +56,9 @@ namespace CommandLineParser
 
             var lines = new List<string>();
             var currentLine = "";
-            foreach (var t in value.Split(' '))
+            foreach (var part in value.Split(' '))
             {
-                var word = t;
+                var word = part;
                 // Each word costs its length plus one trailing space. An overlong word at the
                 // start of a line is cut at width-1 and a hyphen is added. Example: width 6 and
                 // "abcdefgh" give "abcde-" and then "fgh".

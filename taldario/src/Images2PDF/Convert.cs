@@ -145,14 +145,14 @@ namespace taldario.Images2PDF
                 for (int i = 0; i < images.Count; i++)
                 {
                     inputFileName = images[i].fileName;
-                    FileInfo fli = new FileInfo(inputFileName);
-                    importFilesSize += fli.Length;
+                    FileInfo fileInfo = new FileInfo(inputFileName);
+                    importFilesSize += fileInfo.Length;
 
-                    string imageFileName = "Build pdf: Add image \"" + Path.GetFileName(inputFileName) + "\"";
+                    string description = "Build pdf: Add image \"" + Path.GetFileName(inputFileName) + "\"";
                     if (images[i].framesCount > 1)
-                        SendStatus(i + 1, images.Count, imageFileName + " (" + (images[i].frameIndex + 1) + ")");
+                        SendStatus(i + 1, images.Count, description + " (" + (images[i].frameIndex + 1) + ")");
                     else
-                        SendStatus(i + 1, images.Count, imageFileName);
+                        SendStatus(i + 1, images.Count, description);
 
                     int rotation = images[i].rotation;
                     double width;
@@ -219,10 +219,10 @@ namespace taldario.Images2PDF
                         pdfPage = new Document.Page(Paper.Width(images[i].paperSize, images[i].paperOrientation), Paper.Height(images[i].paperSize, images[i].paperOrientation), images[i].backgroundColor);
                     Document.Image pdfImage = new Document.Image(inputFileName, images[i].frameIndex, allowPDFJPEGFilter, pdfSettings.jpegQualityFactor, images[i].rotation);
 
-                    int y = document.AddPDFObject(pdfPage);
-                    int z = document.AddPDFObject(pdfImage);
+                    int pageObjectNumber = document.AddPDFObject(pdfPage);
+                    int imageObjectNumber = document.AddPDFObject(pdfImage);
                     if (images[i].paperSize == PaperSize.Original)
-                        document.AddImageToPage(z, y, 0, 0, width, height, images[i].cutLines, rotation);
+                        document.AddImageToPage(imageObjectNumber, pageObjectNumber, 0, 0, width, height, images[i].cutLines, rotation);
                     else
                     {
                         double newLeft;
@@ -237,7 +237,7 @@ namespace taldario.Images2PDF
                         int paperWidth = Paper.Width(images[i].paperSize, images[i].paperOrientation);
                         int paperHeight = Paper.Height(images[i].paperSize, images[i].paperOrientation);
                         DrawingTools.AdjustObjectBox(width, height, paperWidth, paperHeight, out newLeft, out newTop, out newWidth, out newHeight, borders);
-                        document.AddImageToPage(z, y, newLeft, newTop, newWidth, newHeight, images[i].cutLines, rotation);
+                        document.AddImageToPage(imageObjectNumber, pageObjectNumber, newLeft, newTop, newWidth, newHeight, images[i].cutLines, rotation);
                     }
 
                     if (stopConverting)

@@ -94,20 +94,20 @@ namespace taldario.Images2PDF
                     {
                         if (image.fileSize == 0)
                         {
-                            FileInfo fli = new FileInfo(image.fileName);
-                            image.fileSize = fli.Length;
+                            FileInfo fileInfo = new FileInfo(image.fileName);
+                            image.fileSize = fileInfo.Length;
                         }
                         // Size and frame data are read from the image again when the list has no
                         // usable values for them.
                         if (image.framesCount == 0 || image.height == 0 || image.width == 0)
                         {
                             int iWidth;
-                            int iHeigth;
+                            int iHeight;
                             int framesCount;
-                            taldario.Tools.Tools.GetImageProperties(image.fileName, out iWidth, out iHeigth, out framesCount);
+                            taldario.Tools.Tools.GetImageProperties(image.fileName, out iWidth, out iHeight, out framesCount);
                             image.framesCount = framesCount;
                             image.width = iWidth;
-                            image.height = iHeigth;
+                            image.height = iHeight;
                         }
                     }
                     else

@@ -614,28 +614,28 @@ namespace taldario.Tools
             float sourceHeight = sourceImage.Height;
             float horizontalResolution = sourceImage.HorizontalResolution;
             float verticalResolution = sourceImage.VerticalResolution;
-            float sourceRatio = 0;
-            float targetRatio = 0;
+            float widthRatio = 0;
+            float heightRatio = 0;
 
             // Each ratio is the scale that would make one side fit exactly. The smaller one is
             // used, so the result fits inside size and keeps the aspect ratio. For example, a
             // 2000x1000 source into 800x800 gives ratios 0.4 and 0.8, so the result is 800x400. A
             // 1000x2000 source gives 400x800.
-            sourceRatio = (float)size.Width / sourceWidth;
-            targetRatio = (float)size.Height / sourceHeight;
+            widthRatio = (float)size.Width / sourceWidth;
+            heightRatio = (float)size.Height / sourceHeight;
             int targetWidth;
             int targetHeight;
-            if (targetRatio < sourceRatio)
+            if (heightRatio < widthRatio)
             {
                 // portrait
-                targetWidth = (int)Math.Round(sourceWidth * targetRatio);
+                targetWidth = (int)Math.Round(sourceWidth * heightRatio);
                 targetHeight = size.Height;
             }
             else
             {
                 // landscape
                 targetWidth = size.Width;
-                targetHeight = (int)Math.Round(sourceHeight * sourceRatio);
+                targetHeight = (int)Math.Round(sourceHeight * widthRatio);
             }
             newSize = new Size(targetWidth, targetHeight);
 
@@ -736,24 +736,24 @@ namespace taldario.Tools
             float sourceHeight = sourceImage.Height;
             float horizontalResolution = Dpi(sourceImage.HorizontalResolution);
             float verticalResolution = Dpi(sourceImage.VerticalResolution);
-            float sourceRatio = 0;
-            float targetRatio = 0;
+            float widthRatio = 0;
+            float heightRatio = 0;
 
-            sourceRatio = (float)size.Width / sourceWidth;
-            targetRatio = (float)size.Height / sourceHeight;
+            widthRatio = (float)size.Width / sourceWidth;
+            heightRatio = (float)size.Height / sourceHeight;
             int targetWidth;
             int targetHeight;
-            if (targetRatio < sourceRatio)
+            if (heightRatio < widthRatio)
             {
                 // portrait
-                targetWidth = (int)Math.Round(sourceWidth * targetRatio);
+                targetWidth = (int)Math.Round(sourceWidth * heightRatio);
                 targetHeight = size.Height;
             }
             else
             {
                 // landscape
                 targetWidth = size.Width;
-                targetHeight = (int)Math.Round(sourceHeight * sourceRatio);
+                targetHeight = (int)Math.Round(sourceHeight * widthRatio);
             }
             newSize = new Size(targetWidth, targetHeight);
             
@@ -944,9 +944,9 @@ namespace taldario.Tools
                     // The cast needs every source file to load as a bitmap. A metafile loads
                     // without error in Image.FromFile but fails here with InvalidCastException,
                     // after earlier pages have already been written.
-                    Bitmap resizedImage = (Bitmap)sourceImage;
+                    Bitmap frameBitmap = (Bitmap)sourceImage;
                     MemoryStream imageStream = new MemoryStream();
-                    resizedImage.Save(imageStream, ImageFormat.Tiff);
+                    frameBitmap.Save(imageStream, ImageFormat.Tiff);
                     if (imagesCount == 0)
                     {
                         // first image

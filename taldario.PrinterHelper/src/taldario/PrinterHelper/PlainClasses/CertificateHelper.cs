@@ -40,10 +40,10 @@ namespace taldario.PrinterHelper.PlainClasses
             List<string> list = new List<string>();
             // This filter compares case-sensitively, unlike RemoveCertificates, so the current
             // thumbprint must keep the same casing in both fields.
-            foreach (string i in this.PrinterCertificateThumbprints.Where(i => i != this.PrinterCertificateThumbprintCurrent))
+            foreach (string thumbprint in this.PrinterCertificateThumbprints.Where(t => t != this.PrinterCertificateThumbprintCurrent))
             {
-                if (this._x509StoreWrapper.IsCertificateInstalled(TRUSTED_PUBLISHER, i))
-                    list.Add(i);
+                if (this._x509StoreWrapper.IsCertificateInstalled(TRUSTED_PUBLISHER, thumbprint))
+                    list.Add(thumbprint);
             }
             return list;
         }
